@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class menus : MonoBehaviour {
+	public void Main () {}
+	
+	/// <summary>
+	/// Stores the sign-in result as 1 or 0 under "Authenticated" so later scenes can read it from
+	/// PlayerPrefs.
+	/// </summary>
+	internal void HandleAuthentication(bool success) {
+		if (success) PlayerPrefs.SetInt("Authenticated", 1); else PlayerPrefs.SetInt("Authenticated", 0);
+	}
+	
+	internal void HandleLeaderboardResult(bool success) {
+		if (success) Social.ShowLeaderboardUI ();
+	}
+	
+	internal void HandleAchievementsResult(bool success) {
+		if (success) Social.ShowAchievementsUI ();
+	}
+	
+}
