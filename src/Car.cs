@@ -204,6 +204,7 @@ public class Car : MonoBehaviour
         // A frame-based velocity from transform movement; a zero deltaTime would divide by zero.
         rigidbody_vel = (transform.position - rigidbody_pos) / Time.deltaTime;
         rigidbody_pos = transform.position;
+        Check_If_Car_Is_Flipped();
     }
     
     public virtual void FixedUpdate()

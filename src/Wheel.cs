@@ -1,0 +1,19 @@
+using UnityEngine;
+using System;
+using Boo.Lang;
+using UnityScript.Lang;
+
+[System.Serializable]
+public class Wheel 
+{
+    public WheelCollider collider;
+    public Transform brakeGraphic;
+    public Transform tireGraphic;
+    public bool steerWheel;
+    public bool driveWheel;
+    public int surf;
+    public float groundforce;
+    public float slipF;
+    public float slipS;
+    public float susPosition;
+}
