@@ -94,7 +94,9 @@ public static class Program
 
         var sea = new GameObject("sea");
         sea.AddComponent(typeof(Renderer));
-        ((SeaScroller)sea.AddComponent(typeof(SeaScroller))).scrollSpeed2 = 2;
+        var scroller = (SeaScroller)sea.AddComponent(typeof(SeaScroller));
+        scroller.scrollSpeed1 = 1.5f;
+        scroller.scrollSpeed2 = 2;
         var fall = new GameObject("waterfall");
         fall.AddComponent(typeof(Renderer));
         ((waterfall)fall.AddComponent(typeof(waterfall))).scrollSpeed = 3;

@@ -13,6 +13,8 @@ public class SceneTests
         var ground = GameObject.Find("ground").transform;
         ground.position = new Vector3(0, 0.2f, 0);
         ground.rotation = Quaternion.Euler(0, 0, 10);
+        Engine.Step(1);
+        Assert.True(car.shadow_show);
         var wall = new GameObject("wall");
         wall.layer = wallLayer;
         wall.transform.position = new Vector3(0, 1, -3);
@@ -30,9 +32,9 @@ public class SceneTests
     {
         CarTests.Race();
         Engine.Step(20);
-        // 20 steps of 0.033 times speeds 1, 2 and 3: 0.66, then 1.32 and 1.98 wrapped past 1.
+        // 20 steps of 0.033 times speeds 1.5, 2 and 3: 0.99, then 1.32 and 1.98 wrapped past 1.
         var sea = GameObject.Find("sea").transform.renderer.material;
-        Assert.Equal(0.66f, sea.mainTextureOffset.y, 3);
+        Assert.Equal(0.99f, sea.mainTextureOffset.y, 3);
         Assert.Equal(0.32f, sea.GetTextureOffset("_Detail").y, 3);
         Assert.Equal(0.98f, GameObject.Find("waterfall").transform.renderer.material.mainTextureOffset.y, 3);
     }
