@@ -19,7 +19,7 @@ public class CarTests
     static AudioSource Source(Car car, string field) =>
         (AudioSource)typeof(Car).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(car);
 
-    static GameObject Plane(string name, int layer, Vector3 position, Vector3 euler)
+    internal static GameObject Plane(string name, int layer, Vector3 position, Vector3 euler)
     {
         var plane = new GameObject(name);
         plane.layer = layer;

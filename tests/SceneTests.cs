@@ -15,11 +15,7 @@ public class SceneTests
         ground.rotation = Quaternion.Euler(0, 0, 10);
         Engine.Step(1);
         Assert.True(car.shadow_show);
-        var wall = new GameObject("wall");
-        wall.layer = wallLayer;
-        wall.transform.position = new Vector3(0, 1, -3);
-        wall.transform.rotation = Quaternion.Euler(90, 0, 0);
-        wall.AddComponent(typeof(Collider));
+        CarTests.Plane("wall", wallLayer, new Vector3(0, 1, -3), new Vector3(90, 0, 0));
         Engine.Step(1);
         var shadow = car.transform.Find("shadow");
         Assert.Equal(0.23f, shadow.position.y, 3);
