@@ -83,8 +83,9 @@ public static class Program
         car.rearWheels = new[] { Wheel(body.transform, "wheelRL", -0.8f, -1.3f), Wheel(body.transform, "wheelRR", 0.8f, -1.3f) };
         foreach (var name in new[] { "dust", "smoke" })
         {
-            Child(body.transform, name, Vector3.zero).gameObject.AddComponent(typeof(ParticleSystem));
-            body.transform.Find(name).gameObject.AddComponent(typeof(Renderer));
+            var particles = Child(body.transform, name, Vector3.zero).gameObject;
+            particles.AddComponent(typeof(ParticleSystem));
+            particles.AddComponent(typeof(Renderer));
         }
         car.brakelight = Child(body.transform, "brakelight", new Vector3(0, 0.3f, -2));
         car.brakelight.gameObject.AddComponent(typeof(MeshRenderer));

@@ -122,7 +122,7 @@ namespace UnityEngine
                     foreach (var s in Scripts()) Send(s, message, null);
         }
 
-        static List<MonoBehaviour> Scripts() => scene.ToList().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+        static List<MonoBehaviour> Scripts() => scene.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
 
         internal static void Send(MonoBehaviour script, string name, object value)
         {
