@@ -46,7 +46,6 @@ public class Car : MonoBehaviour
     public bool airborne = false;
     private float avgrpm;
     private float avgslipS;
-    private float avgvelo;
     public int surf_i = 0;
     private float pitch = 0.3f;
     private float resetTime = 5.0f;
@@ -97,7 +96,7 @@ public class Car : MonoBehaviour
 		HAudio.maxDistance = 60;
 		HAudio.loop = true;
 		HAudio.playOnAwake = false;
-		HAudio.clip = (AudioClip)HighClip;
+		HAudio.clip = HighClip;
 		HAudio.volume = 0;
 		HAudio.Play();
 
@@ -109,7 +108,7 @@ public class Car : MonoBehaviour
             CAudio.maxDistance = 60;
             CAudio.loop = false;
             CAudio.playOnAwake = false;
-            CAudio.clip = (AudioClip)CrashClip;
+            CAudio.clip = CrashClip;
             CAudio.volume = 0;
 
             LAudio = (AudioSource)gameObject.AddComponent(typeof(AudioSource));
@@ -118,7 +117,7 @@ public class Car : MonoBehaviour
             LAudio.maxDistance = 60;
             LAudio.loop = true;
             LAudio.playOnAwake = false;
-            LAudio.clip = (AudioClip)LowClip;
+            LAudio.clip = LowClip;
             LAudio.volume = 0;
 
             SAudio = (AudioSource)gameObject.AddComponent(typeof(AudioSource));
@@ -128,7 +127,7 @@ public class Car : MonoBehaviour
             SAudio.loop = true;
             SAudio.playOnAwake = false;
             // Index 0 of GCtrl.Surf is the starting surface, matching surf_i = 0.
-            SAudio.clip = (AudioClip)GCtrl.Surf[0].S;
+            SAudio.clip = GCtrl.Surf[0].S;
             SAudio.volume = 0;
 
             GAudio = (AudioSource)gameObject.AddComponent(typeof(AudioSource));
@@ -137,7 +136,7 @@ public class Car : MonoBehaviour
             GAudio.maxDistance = 60;
             GAudio.loop = true;
             GAudio.playOnAwake = false;
-            GAudio.clip = (AudioClip)GCtrl.Surf[0].G;
+            GAudio.clip = GCtrl.Surf[0].G;
             GAudio.volume = 0;
 
             LAudio.Play();
@@ -220,7 +219,7 @@ public class Car : MonoBehaviour
         rigidbody.AddTorque(-Vector3.Project(rigidbody.angularVelocity, transform.up) * rigidbody.mass * 0.2f * (30-Mathf.Abs(steer)));
         UpdateSound(relativeVelocity);
 
-        if ((PlayerCar))
+        if (PlayerCar)
         {
             if (surf_i == (int)EnumSurf.Tarmac)
             {
@@ -267,7 +266,7 @@ public class Car : MonoBehaviour
 
     public virtual void SetupWheelFrictionCurve()
     {
-        this.wfc = new WheelFrictionCurve();
+        wfc = new WheelFrictionCurve();
         wfc.extremumSlip = 1.0f;
         wfc.extremumValue = 4000.0f;
         wfc.asymptoteSlip = 2.0f;
@@ -390,7 +389,7 @@ public class Car : MonoBehaviour
         foreach(var wh in wheels)
         {
             var c=wh.collider;
-            WheelHit hit=new WheelHit();
+            WheelHit hit;
             if (c.GetGroundHit(out hit))
             {
                 // Surface is chosen by physic material name; a missing material throws, and an
@@ -425,16 +424,14 @@ public class Car : MonoBehaviour
             {
                 if (wh.steerWheel)
                 {
-                    float tmp = suspensionSpringFront * 2.5f;
                     JointSpring spring = wh.collider.suspensionSpring;
-                    spring.spring = tmp;
+                    spring.spring = suspensionSpringFront * 2.5f;
                     wh.collider.suspensionSpring = spring;
                 }
                 else
                 {
-                    float tmp = suspensionSpringRear * 2.5f;
                     JointSpring spring = wh.collider.suspensionSpring;
-                    spring.spring = tmp;
+                    spring.spring = suspensionSpringRear * 2.5f;
                     wh.collider.suspensionSpring = spring;
                 }
             }
@@ -442,16 +439,14 @@ public class Car : MonoBehaviour
             {
                 if (wh.steerWheel)
                 {
-                    float tmp = suspensionSpringFront;
                     JointSpring spring = wh.collider.suspensionSpring;
-                    spring.spring = tmp;
+                    spring.spring = suspensionSpringFront;
                     wh.collider.suspensionSpring = spring;
                 }
                 else
                 {
-                    float tmp = suspensionSpringRear;
                     JointSpring spring = wh.collider.suspensionSpring;
-                    spring.spring = tmp;
+                    spring.spring = suspensionSpringRear;
                     wh.collider.suspensionSpring = spring;
                 }
             }
@@ -489,8 +484,8 @@ public class Car : MonoBehaviour
                 surf_i = wheels[0].surf;
                 if (PlayerCar)
                 {
-                    SAudio.clip = (AudioClip)GCtrl.Surf[surf_i].S;
-                    GAudio.clip = (AudioClip)GCtrl.Surf[surf_i].G;
+                    SAudio.clip = GCtrl.Surf[surf_i].S;
+                    GAudio.clip = GCtrl.Surf[surf_i].G;
 
                     SAudio.Play();
                     GAudio.Play();
@@ -557,7 +552,6 @@ public class Car : MonoBehaviour
         int i;
         avgrpm = 0;
         avgslipS = 0;
-        avgvelo = 0;
 
         foreach (Wheel w in wheels)
         {
@@ -606,7 +600,7 @@ public class Car : MonoBehaviour
         {
             if (real_throttle > 0)
             {
-                if (real_throttle > 0) a.collider.brakeTorque = 10;
+                a.collider.brakeTorque = 10;
                 if (a.driveWheel)
                     a.collider.motorTorque = real_throttle * torq;
                 else

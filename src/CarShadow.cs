@@ -31,7 +31,7 @@ public class CarShadow : MonoBehaviour
         bool ch2 = false;
 
         // Layers 8 and 9 are sampled 0.6 to each side of the car, from 1 above and up to 10 down.
-        if (Physics.Raycast(transform.parent.transform.position + 0.6f * transform.parent.right + Vector3.up, -Vector3.up, out hit, 10, layerMask)) // 1 << 8 | 1 << 9
+        if (Physics.Raycast(transform.parent.position + 0.6f * transform.parent.right + Vector3.up, -Vector3.up, out hit, 10, layerMask)) // 1 << 8 | 1 << 9
         {
             y1 = hit.point.y;
             target1 = Quaternion.LookRotation(hit.normal, -transform.parent.forward);
