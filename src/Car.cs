@@ -29,8 +29,8 @@ public class Car : MonoBehaviour
     public float suspensionSpringRear = 9000.0f;
     public float maxsteer = 30.0f;
     public Vector3 relativeVelocity;
-    public Vector3 rigidbody_pos = new Vector3(0,0,0);
-    public Vector3 rigidbody_vel = new Vector3(0,0,0);
+    public Vector3 rigidbody_pos = Vector3.zero;
+    public Vector3 rigidbody_vel = Vector3.zero;
     public int kmh;
     public Vector3 dragMultiplier = new Vector3(2.0f,5.0f,1.0f);
     public Transform centerOfMass;
@@ -395,11 +395,11 @@ public class Car : MonoBehaviour
                 // Surface is chosen by physic material name; a missing material throws, and an
                 // unknown name maps to 0.
                 if (hit.collider.sharedMaterial.name == "Tarmac")
-                    wh.surf = 1;
+                    wh.surf = (int)EnumSurf.Tarmac;
                 else if (hit.collider.sharedMaterial.name == "Dirt")
-                    wh.surf = 2;
+                    wh.surf = (int)EnumSurf.Dirt;
                 else if (hit.collider.sharedMaterial.name == "Grass")
-                    wh.surf = 3;
+                    wh.surf = (int)EnumSurf.Grass;
                 else
                     wh.surf = 0;
 
