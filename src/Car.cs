@@ -245,18 +245,18 @@ public class Car : MonoBehaviour
     {
         int i = 0;
         
-        foreach (Transform wheel1 in frontWheels)
+        foreach (Transform wheel in frontWheels)
         {
-            wheels[i] = SetupWheel(wheel1, true);
+            wheels[i] = SetupWheel(wheel, true);
             Vector3 center = wheels[i].collider.center;
             center.y = suspensionLower;
             wheels[i].collider.center = center;
             i++;
         }
 
-        foreach (Transform wheel1 in rearWheels)
+        foreach (Transform wheel in rearWheels)
         {
-            wheels[i] = SetupWheel(wheel1, false);
+            wheels[i] = SetupWheel(wheel, false);
             Vector3 center = wheels[i].collider.center;
             center.y = suspensionLower;
             wheels[i].collider.center = center;
@@ -303,8 +303,8 @@ public class Car : MonoBehaviour
 
 
         //wheelCollider로 Wheel 생성
-        Wheel wheel1 = new Wheel();
-        wheel1.collider = wheelCollider;
+        Wheel wheel = new Wheel();
+        wheel.collider = wheelCollider;
 
         // friction set up
         SetupWheelFrictionCurve();
@@ -312,31 +312,31 @@ public class Car : MonoBehaviour
         wheelCollider.forwardFriction = wfc;
 
         // hook up graphic wheel to collider
-        wheel1.brakeGraphic = wheelTransform;
+        wheel.brakeGraphic = wheelTransform;
         // Index 0 of GetComponentsInChildren is the transform itself, so the tire mesh must be the
         // first child.
-        wheel1.tireGraphic = (Transform)wheelTransform.GetComponentsInChildren(typeof(Transform))[1];
+        wheel.tireGraphic = (Transform)wheelTransform.GetComponentsInChildren(typeof(Transform))[1];
 
-        wheel1.collider.radius = wheelRadius;
+        wheel.collider.radius = wheelRadius;
 
         if (isFrontWheel)
         {
-            wheel1.steerWheel = true;
+            wheel.steerWheel = true;
 
             if (Drivetype == 0)
-                wheel1.driveWheel = false;
+                wheel.driveWheel = false;
             else
-                wheel1.driveWheel = true;
+                wheel.driveWheel = true;
         }
         else
         {
             if (Drivetype == 1)
-                wheel1.driveWheel = false;
+                wheel.driveWheel = false;
             else
-                wheel1.driveWheel = true;
+                wheel.driveWheel = true;
         }
 
-        return wheel1;
+        return wheel;
     }
 
     public virtual void SetupCenterOfMass()
@@ -456,9 +456,9 @@ public class Car : MonoBehaviour
             wh.brakeGraphic.localPosition = new Vector3(0, suspensionLower - wh.susPosition, 0);
             if (wh.steerWheel)
             {
-                Vector3 tmpV = wh.brakeGraphic.parent.localEulerAngles;
-                tmpV.y = wh.collider.steerAngle;
-                wh.brakeGraphic.parent.localEulerAngles = tmpV;
+                Vector3 angles = wh.brakeGraphic.parent.localEulerAngles;
+                angles.y = wh.collider.steerAngle;
+                wh.brakeGraphic.parent.localEulerAngles = angles;
             }
             // rpm / 60 gives revolutions per second, times the step and 360 gives degrees this
             // step. Example: 600 rpm at 0.02 s is 72 degrees.
@@ -507,30 +507,30 @@ public class Car : MonoBehaviour
                 // Grip falls linearly from 1 at SpeedStart to SpeedValue at SpeedEnd, clamped
                 // between them. Example: SpeedStart 10, SpeedEnd 30, SpeedValue 0.6 at 20 m/s
                 // gives 1 - 0.5*0.4 = 0.8.
-                float tmp = Mathf.Clamp(1 - (relativeVelocity.magnitude - GCtrl.Surf[w.surf].SpeedStart) / (GCtrl.Surf[w.surf].SpeedEnd - GCtrl.Surf[w.surf].SpeedStart) * (1 - GCtrl.Surf[w.surf].SpeedValue), GCtrl.Surf[w.surf].SpeedValue, 1);
+                float grip = Mathf.Clamp(1 - (relativeVelocity.magnitude - GCtrl.Surf[w.surf].SpeedStart) / (GCtrl.Surf[w.surf].SpeedEnd - GCtrl.Surf[w.surf].SpeedStart) * (1 - GCtrl.Surf[w.surf].SpeedValue), GCtrl.Surf[w.surf].SpeedValue, 1);
 
                 // Scales grip by this wheel's share of the average load, clamped to 0.5..1.2, so a
                 // lightly loaded wheel keeps at least half its grip.
-                tmp = tmp * TireFriction * Mathf.Clamp((w.groundforce / total), 0.5f, 1.2f);
+                grip = grip * TireFriction * Mathf.Clamp((w.groundforce / total), 0.5f, 1.2f);
 
                 if (!handbrake)
                 {
                     // Same falloff shape as the speed term but driven by slip, from 1 at SlipStart
                     // down to SlipValue at SlipEnd.
-                    wfc.stiffness = GCtrl.Surf[w.surf].MultiplyS * tmp * Mathf.Clamp(1 - (w.slipS - GCtrl.Surf[w.surf].SlipStart) / (GCtrl.Surf[w.surf].SlipEnd - GCtrl.Surf[w.surf].SlipStart) * (1 - GCtrl.Surf[w.surf].SlipValue), GCtrl.Surf[w.surf].SlipValue, 1);
+                    wfc.stiffness = GCtrl.Surf[w.surf].MultiplyS * grip * Mathf.Clamp(1 - (w.slipS - GCtrl.Surf[w.surf].SlipStart) / (GCtrl.Surf[w.surf].SlipEnd - GCtrl.Surf[w.surf].SlipStart) * (1 - GCtrl.Surf[w.surf].SlipValue), GCtrl.Surf[w.surf].SlipValue, 1);
                     w.collider.sidewaysFriction = wfc;
 
-                    wfc.stiffness = GCtrl.Surf[w.surf].MultiplyF * tmp * Mathf.Clamp(1 - (w.slipF - GCtrl.Surf[w.surf].SlipStart) / (GCtrl.Surf[w.surf].SlipEnd - GCtrl.Surf[w.surf].SlipStart) * (1 - GCtrl.Surf[w.surf].SlipValue), GCtrl.Surf[w.surf].SlipValue, 1);
+                    wfc.stiffness = GCtrl.Surf[w.surf].MultiplyF * grip * Mathf.Clamp(1 - (w.slipF - GCtrl.Surf[w.surf].SlipStart) / (GCtrl.Surf[w.surf].SlipEnd - GCtrl.Surf[w.surf].SlipStart) * (1 - GCtrl.Surf[w.surf].SlipValue), GCtrl.Surf[w.surf].SlipValue, 1);
                     w.collider.forwardFriction = wfc;
                 }
                 else
                 {
                     // With the handbrake on, both directions use the mean of MultiplyF and
                     // MultiplyS, so forward and sideways grip get the same surface multiplier.
-                    wfc.stiffness = 0.5f * (GCtrl.Surf[w.surf].MultiplyF + GCtrl.Surf[w.surf].MultiplyS) * tmp * Mathf.Clamp(1 - (w.slipS - GCtrl.Surf[w.surf].SlipStart) / (GCtrl.Surf[w.surf].SlipEnd - GCtrl.Surf[w.surf].SlipStart) * (1 - GCtrl.Surf[w.surf].SlipValue), GCtrl.Surf[w.surf].SlipValue, 1);
+                    wfc.stiffness = 0.5f * (GCtrl.Surf[w.surf].MultiplyF + GCtrl.Surf[w.surf].MultiplyS) * grip * Mathf.Clamp(1 - (w.slipS - GCtrl.Surf[w.surf].SlipStart) / (GCtrl.Surf[w.surf].SlipEnd - GCtrl.Surf[w.surf].SlipStart) * (1 - GCtrl.Surf[w.surf].SlipValue), GCtrl.Surf[w.surf].SlipValue, 1);
                     w.collider.sidewaysFriction = wfc;
 
-                    wfc.stiffness = 0.5f * (GCtrl.Surf[w.surf].MultiplyF + GCtrl.Surf[w.surf].MultiplyS) * tmp * Mathf.Clamp(1 - (w.slipF - GCtrl.Surf[w.surf].SlipStart) / (GCtrl.Surf[w.surf].SlipEnd - GCtrl.Surf[w.surf].SlipStart) * (1 - GCtrl.Surf[w.surf].SlipValue), GCtrl.Surf[w.surf].SlipValue, 1);
+                    wfc.stiffness = 0.5f * (GCtrl.Surf[w.surf].MultiplyF + GCtrl.Surf[w.surf].MultiplyS) * grip * Mathf.Clamp(1 - (w.slipF - GCtrl.Surf[w.surf].SlipStart) / (GCtrl.Surf[w.surf].SlipEnd - GCtrl.Surf[w.surf].SlipStart) * (1 - GCtrl.Surf[w.surf].SlipValue), GCtrl.Surf[w.surf].SlipValue, 1);
                     w.collider.forwardFriction = wfc;
                 }
 
@@ -596,19 +596,19 @@ public class Car : MonoBehaviour
         // Torque is high at low speed and falls as speed nears TopSpeed, floored at 40% of
         // Acceleration. Example: TopSpeed 20, Acceleration 400 at 15 m/s gives 5*400/20*3 = 300.
         torq = Mathf.Clamp((TopSpeed - Mathf.Abs(relativeVelocity.z)) * Acceleration / TopSpeed * 3, Acceleration * 0.4f, Acceleration);
-        foreach (var a in wheels)
+        foreach (var w in wheels)
         {
             if (real_throttle > 0)
             {
-                a.collider.brakeTorque = 10;
-                if (a.driveWheel)
-                    a.collider.motorTorque = real_throttle * torq;
+                w.collider.brakeTorque = 10;
+                if (w.driveWheel)
+                    w.collider.motorTorque = real_throttle * torq;
                 else
-                    a.collider.motorTorque = 0;
+                    w.collider.motorTorque = 0;
             }
             else
             {
-                a.collider.motorTorque = 0;
+                w.collider.motorTorque = 0;
             }
 
             if (handbrake)
@@ -618,17 +618,17 @@ public class Car : MonoBehaviour
                 if (rigidbody.velocity.magnitude < 0.5 && stop == false) reverse = true;
                 if (reverse)
                 {
-                    if (a.driveWheel)
-                        a.collider.motorTorque = -0.5f * torq;
+                    if (w.driveWheel)
+                        w.collider.motorTorque = -0.5f * torq;
                     else
-                        a.collider.motorTorque = 0;
-                    a.collider.brakeTorque = 10;
+                        w.collider.motorTorque = 0;
+                    w.collider.brakeTorque = 10;
                     if (brakelight != null) ((MeshRenderer)brakelight.GetComponent(typeof(MeshRenderer))).enabled = false;
                 }
                 else
                 {
-                    a.collider.motorTorque = 0;
-                    a.collider.brakeTorque = BrakeTorque + 10;
+                    w.collider.motorTorque = 0;
+                    w.collider.brakeTorque = BrakeTorque + 10;
                     // This zeroes torq, which the sound pitch reads afterwards, so braking drops
                     // engine pitch.
                     torq = 0;
@@ -638,7 +638,7 @@ public class Car : MonoBehaviour
             else
             {
                 reverse = false;
-                a.collider.brakeTorque = 10;
+                w.collider.brakeTorque = 10;
                 if (brakelight != null) ((MeshRenderer)brakelight.GetComponent(typeof(MeshRenderer))).enabled = false;
             }
         }
